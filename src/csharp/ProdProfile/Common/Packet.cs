@@ -99,14 +99,18 @@ public class Packet
 		{
 		XmlDocument d=new XmlDocument();
 		d.LoadXml(xml);
-		foreach (XmlNode x in d.DocumentElement.ChildNodes)
+		MarkupIn(d.DocumentElement);
+		}
+	private void MarkupIn(XmlElement element)
+		{
+		foreach (XmlNode x in element.ChildNodes)
 			{
 			XmlElement e=x as XmlElement;
 			if (e==null) continue;
 			if (e.HasAttribute("Index"))
 				{
 				Packet q=new Packet();
-				q.MarkupIn(e.OuterXml, e.Name);
+				q.MarkupIn(e);
 				this[e.Name, MyConvert.ToInt32(e.GetAttribute("Index"))]=q;
 				continue;
 				}
