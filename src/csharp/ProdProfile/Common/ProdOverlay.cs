@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
-using System.Windows;
 
 namespace Library
 {
@@ -17,14 +15,13 @@ public class ProdOverlay
 		ProdOverlayHead fh=new ProdOverlayHead();
 		fh.Write(f);
 
-		int i=0;
-		ByteStream.PutInt16(f, (short)i);
+		ByteStream.PutInt16(f, 0);
 
 		return f;
 		}
 	public static void FileWrite(FileStream f, OverlayType type, string tag, string path, string data)
 		{
-		ByteStream.PutInt16(f, (short)((int)type));
+		ByteStream.PutInt16(f, (short)type);
 
 		int n1=ByteStream.Measure(tag);
 		ByteStream.PutInt16(f, (short)n1);
@@ -101,13 +98,11 @@ public class ProdOverlay
 		while (o<file.Length)
 			{
 			OverlayType type=(OverlayType)ByteStream.GetInt16(file, ref o);
-			int n1=0;
 			string tag=string.Empty;
-			n1=ByteStream.GetInt16(file, ref o);
+			int n1=ByteStream.GetInt16(file, ref o);
 			if (n1>0) tag=ByteStream.GetString(file, ref o, n1);
-			int n2=0;
 			string path=string.Empty;
-			n2=ByteStream.GetInt16(file, ref o);
+			int n2=ByteStream.GetInt16(file, ref o);
 			if (n2>0) path=ByteStream.GetString(file, ref o, n2);
 			int n3=0;
 			string data=string.Empty;
