@@ -325,7 +325,7 @@ namespace Library
                 String chain = Convert.ToBase64String(new MD5CryptoServiceProvider().ComputeHash(new UTF8Encoding().GetBytes(data + the_key)));
 
                 XmlDocument d = new XmlDocument();
-                Library.ManagerObj m = proxy_setup.GetManager();
+                ManagerObj m = proxy_setup.GetManager();
                 m.Parent = owner;
                 m.Url = the_url;
                 m.Timeout = the_timeout;
@@ -372,7 +372,7 @@ namespace Library
                 h_entry[hr] = fe + (fe.Length > 0 ? "\t" : String.Empty) + pn;
             }
 
-            String hd = Root;
+            String save_root = Root;
             Root = String.Empty;
             if (list == null)
                 list = ListRecord(String.Empty);
@@ -382,7 +382,7 @@ namespace Library
                 Root = list[i];
                 output += MarkupDraw(h_record, h_entry, has_type, 1);
             }
-            Root = hd;
+            Root = save_root;
 
             return output;
         }
@@ -460,16 +460,16 @@ namespace Library
             String output = String.Empty;
 
             String save_root = Root;
-            int i2 = save_root.LastIndexOf(".");
-            int i3 = save_root.LastIndexOf("(");
+            int i2 = save_root.LastIndexOf(Delimeter);
+            int i3 = save_root.LastIndexOf(IndexOpen);
             String root = save_root.Substring(i2 + 1, i3 - i2 - 1);
 
             String item_index = GetString("Index");
             if (item_index.Length == 0)
-                output += "" +
+                output +=
                     new String('\t', indent) + "<" + root + ">" + "\r\n";
             else
-                output += "" +
+                output +=
                     new String('\t', indent) + "<" + root +
                         " Index=\"" + item_index + "\">" + "\r\n";
 
@@ -485,10 +485,10 @@ namespace Library
                 if (data == null)
                 {
                     if (has_type || type != "String")
-                        output += "" +
+                        output +=
                             new String('\t', indent + 1) + "<" + entry_array[i] + " Type=\"" + type + "\"/>" + "\r\n";
                     else
-                        output += "" +
+                        output +=
                             new String('\t', indent + 1) + "<" + entry_array[i] + "/>" + "\r\n";
                 }
                 else
@@ -496,12 +496,12 @@ namespace Library
                     String text = MyConvert.ToString(data);
                     text = MyXMLEscape.Out(text);
                     if (has_type || type == "String" && AutoType.Test(text) != "String")
-                        output += "" +
+                        output +=
                             new String('\t', indent + 1) + "<" + entry_array[i] +
                                 " Type=\"" + type + "\"" +
                                 " Data=\"" + text + "\"/>" + "\r\n";
                     else
-                        output += "" +
+                        output +=
                             new String('\t', indent + 1) + "<" + entry_array[i] +
                                 " Data=\"" + text + "\"/>" + "\r\n";
                 }
@@ -517,7 +517,7 @@ namespace Library
             }
             Root = save_root;
 
-            output += "" +
+            output +=
                 new String('\t', indent) + "</" + root + ">" + "\r\n";
 
             return output;
@@ -1086,8 +1086,7 @@ namespace Library
                                 }
                             }
 
-                            String r;
-                            r = String.Empty;
+                            String r = String.Empty;
                             try
                             {
                                 r = MyConvert.ToString(g["Root"]);
