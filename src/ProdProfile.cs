@@ -1004,26 +1004,26 @@ namespace Library
 
         private void DoDatabase(String f)
         {
-            String s1 = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source=" + f + ";";
-            OleDbConnection c = new OleDbConnection(s1);
+            String connection = "Provider=Microsoft.Jet.OLEDB.4.0; Data Source=" + f + ";";
+            OleDbConnection c = new OleDbConnection(connection);
             c.Open();
             try
             {
                 DataTable d = c.GetOleDbSchemaTable(OleDbSchemaGuid.Tables, new Object[] { null, null, null, "TABLE" });
-                ArrayList l1 = new ArrayList();
-                int c1 = 0;
-                int c2 = 0;
+                ArrayList tables = new ArrayList();
+                int col_type = 0;
+                int col_name = 0;
                 for (int i = 0; i < d.Columns.Count; i++)
                     switch (d.Columns[i].ColumnName)
                     {
-                        case ("TABLE_TYPE"): c1 = i; break;
-                        case ("TABLE_NAME"): c2 = i; break;
+                        case ("TABLE_TYPE"): col_type = i; break;
+                        case ("TABLE_NAME"): col_name = i; break;
                     }
                 for (int i = 0; i < d.Rows.Count; i++)
-                    if (d.Rows[i].ItemArray[c1].ToString() == "TABLE")
-                        l1.Add(d.Rows[i].ItemArray[c2].ToString());
-                l1.Sort();
-                GetAll(s1, l1);
+                    if (d.Rows[i].ItemArray[col_type].ToString() == "TABLE")
+                        tables.Add(d.Rows[i].ItemArray[col_name].ToString());
+                tables.Sort();
+                GetAll(connection, tables);
             }
             finally
             {
@@ -1031,32 +1031,32 @@ namespace Library
             }
         }
 
-        private void GetAll(string provider, ArrayList list)
+        private void GetAll(string connection, ArrayList list)
         {
             int i1, i2, i3;
 
-            OleDbConnection c = new OleDbConnection(provider);
+            OleDbConnection c = new OleDbConnection(connection);
             c.Open();
             try
             {
                 int lm = list.Count;
                 for (i2 = 0; i2 < lm; i2++)
                 {
-                    String s = (String)list[i2];
-                    String q = "SELECT * FROM `" + s + "` ORDER BY ROOT, INDEX";
-                    OleDbCommand m = new OleDbCommand(q, c);
-                    OleDbDataReader g = m.ExecuteReader();
+                    String table = (String)list[i2];
+                    String query = "SELECT * FROM `" + table + "` ORDER BY ROOT, INDEX";
+                    OleDbCommand command = new OleDbCommand(query, c);
+                    OleDbDataReader reader = command.ExecuteReader();
                     try
                     {
                         ArrayList al_type = new ArrayList();
                         ArrayList al_schema = new ArrayList();
                         bool first = true;
-                        while (g.Read())
+                        while (reader.Read())
                         {
                             if (first)
                             {
                                 first = false;
-                                DataTable dt = g.GetSchemaTable();
+                                DataTable dt = reader.GetSchemaTable();
                                 int dt_type = 0;
                                 int dt_size = 0;
                                 for (i1 = 0; i1 < dt.Columns.Count; i1++)
@@ -1089,7 +1089,7 @@ namespace Library
                             String r = String.Empty;
                             try
                             {
-                                r = MyConvert.ToString(g["Root"]);
+                                r = MyConvert.ToString(reader["Root"]);
                                 if (AutoType.Test(r).StartsWith("Int"))
                                     r = String.Empty;
                             }
@@ -1097,20 +1097,20 @@ namespace Library
 
                             if (String.Compare(r, "!Global", true) == 0)
                             {
-                                Packet b1 = new Packet();
-                                int fc = g.FieldCount;
+                                Packet row = new Packet();
+                                int fc = reader.FieldCount;
                                 for (i3 = 0; i3 < fc; i3++)
                                 {
-                                    String n = g.GetName(i3);
-                                    object t = g.GetValue(i3);
-                                    if (t is DBNull)
-                                        t = null;
-                                    b1[n] = t;
+                                    String n = reader.GetName(i3);
+                                    object value = reader.GetValue(i3);
+                                    if (value is DBNull)
+                                        value = null;
+                                    row[n] = value;
                                 }
                                 int g_max = 0;
-                                if (Global.TestArray(s))
-                                    g_max = Global.SizeArray(s);
-                                Global[s, g_max] = b1;
+                                if (Global.TestArray(table))
+                                    g_max = Global.SizeArray(table);
+                                Global[table, g_max] = row;
                             }
                             else
                             {
@@ -1119,21 +1119,21 @@ namespace Library
                                 String i = String.Empty;
                                 try
                                 {
-                                    i = MyConvert.ToString(g["Index"]);
+                                    i = MyConvert.ToString(reader["Index"]);
                                 }
                                 catch { }
 
                                 String h = r;
                                 if (h.Length != 0)
                                     h += Delimeter;
-                                h += s + IndexOpen + i + IndexClose;
+                                h += table + IndexOpen + i + IndexClose;
                                 int hl = h.Length;
 
-                                int fc = g.FieldCount;
+                                int fc = reader.FieldCount;
                                 for (i3 = 0; i3 < fc; i3++)
                                 {
-                                    String path = h + Delimeter + g.GetName(i3);
-                                    object data = g.GetValue(i3);
+                                    String path = h + Delimeter + reader.GetName(i3);
+                                    object data = reader.GetValue(i3);
                                     i1 = Find(path);
                                     if (i1 == -1)
                                     {
@@ -1160,7 +1160,7 @@ namespace Library
                     }
                     finally
                     {
-                        g.Close();
+                        reader.Close();
                     }
                 }
             }
@@ -1170,18 +1170,18 @@ namespace Library
             }
 
             i1 = l_bank.Count;
-            Hashtable xh1 = new Hashtable();
+            Hashtable h_home = new Hashtable();
             for (i3 = i1; i3 > 0; i3--)
             {
                 ProdProfileEntry ei = (ProdProfileEntry)l_bank[i3 - 1];
-                xh1[ei.Path.Substring(0, ei.HLen)] = null;
+                h_home[ei.Path.Substring(0, ei.HLen)] = null;
             }
             for (i3 = i1; i3 > 0; i3--)
             {
                 ProdProfileEntry ei = (ProdProfileEntry)l_bank[i3 - 1];
                 if (ei.RLen != 0)
                 {
-                    if (!xh1.Contains(ei.Path.Substring(0, ei.RLen)))
+                    if (!h_home.Contains(ei.Path.Substring(0, ei.RLen)))
                         l_bank.RemoveAt(i3 - 1);
                 }
             }
